@@ -7,13 +7,13 @@ namespace MideLix.Shipyard.Utilities.Extensions
 	/// This script provides some helpful methods to animate floats and vectors. Use only for basic animations.
 	/// May cause performance issues at scale.
 	/// </summary>
-	public class PoorTweens : MonoBehaviour
+	public static class PoorTweens
 	{
 		/// <summary>
 		/// Animates a float between the specified number (from -> to) in a given duration. Calls the step method
 		/// in our script for every frame of the animation.
 		/// </summary>
-		public static YieldInstruction FloatTween(MonoBehaviour caller, float from, float to, float duration, System.Action<float> step)
+		public static YieldInstruction FloatTween(this MonoBehaviour caller, float from, float to, float duration, System.Action<float> step)
 		{
 			// Time is unscaled, so the tween still runs while Time.timeScale is zero.
 			IEnumerator FloatLerp()
@@ -46,7 +46,7 @@ namespace MideLix.Shipyard.Utilities.Extensions
 		/// Animates a vector2 between the specified number (from -> to) in a given duration. Calls the step method
 		/// in our script for every frame of the animation.
 		/// </summary>
-		public static YieldInstruction VectorTween(MonoBehaviour caller, Vector2 from, Vector2 to, float duration, System.Action<Vector2> step)
+		public static YieldInstruction VectorTween(this MonoBehaviour caller, Vector2 from, Vector2 to, float duration, System.Action<Vector2> step)
 		{
 			// Same timing rules as the float version, applied per axis.
 			IEnumerator VectorLerp()
