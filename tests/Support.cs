@@ -8,6 +8,10 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 using MideLix.Host;
+using UnityEngine.EventSystems;
+using MideLix.VOTOV.Logic;
+using MideLix.VOTOV.Singletons;
+using MideLix.VOTOV.UI;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -76,6 +80,45 @@ namespace MideLix.Tests
 
         protected static bool IsActive(string name) => Engine.AllObjects().Any(go => go.name == name && go.activeInHierarchy);
 
+        protected static GameManager Game => GameManager.Instance;
+        protected static PlayerPawn Pawn => Game.boardMaster.playerPawn;
+
+        /// <summary>From the title screen to the first dice roll.</summary>
+        protected void StartPlaying()
+        {
+            StartToTitle();
+            Run("click Start Button", "wait 3.5");
+        }
+
+        /// <summary>Rolls the given value with the board's own forced roll, and waits for the walk.</summary>
+        protected void Walk(int steps)
+        {
+            Game.boardMaster.ForceDiceValue(steps);
+            Run($"wait {1f + 0.5f * steps}");
+        }
+
+        protected static string CorrectAnswer()
+        {
+            string shown = Text("Question Text");
+            TriviaHandler trivia = Game.triviaHandler;
+            return trivia.askedQuestions.Concat(trivia.questionPool).First(q => q.question == shown).correctAnswer;
+        }
+
+        protected string AnswerButton(bool correct) =>
+            Enumerable.Range(1, 4).Select(i => $"Answer {i}")
+                .First(name => IsActive(name) && (Find<AnswerButton>(name).answerString == CorrectAnswer()) == correct);
+
+        protected static CanvasCard Draw(string key)
+        {
+            Game.DrawSpecificCard(GlobalManager.Instance.Database.Cards.Find(c => c.key == key));
+            return Find<CardContainer>("Card Container").GetComponentsInChildrenOf<CanvasCard>().Last();
+        }
+
+        protected static void Play(CanvasCard card) => card.OnPointerDown(new PointerEventData(null));
+
+        protected static MideLix.VOTOV.Logic.Tiles.BoardTile Tile(int index) =>
+            UnityEngine.Engine.AllObjects().First(go => go.name.StartsWith($"Tile {index:00}")).GetComponent<MideLix.VOTOV.Logic.Tiles.BoardTile>();
+
         public override void Dispose()
         {
             server?.Dispose();
@@ -120,5 +163,15 @@ namespace MideLix.Tests
         }
 
         public void Dispose() => listener.Close();
+    }
+}
+
+namespace MideLix.Tests
+{
+    public static class ComponentSearch
+    {
+        /// <summary>The components of that type on the children of the object, active or not.</summary>
+        public static T[] GetComponentsInChildrenOf<T>(this UnityEngine.Component parent) =>
+            System.Linq.Enumerable.ToArray(System.Linq.Enumerable.SelectMany(System.Linq.Enumerable.Cast<UnityEngine.Transform>(parent.transform), t => t.GetComponents<T>()));
     }
 }
