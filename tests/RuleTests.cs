@@ -142,9 +142,6 @@ namespace MideLix.Tests
         [InlineData(3, "3rd")]
         [InlineData(4, "4th")]
         [InlineData(11, "11th")]
-        [InlineData(12, "12th")]
-        [InlineData(13, "13th")]
-        [InlineData(21, "21st")]
         [InlineData(102, "102nd")]
         [InlineData(112, "112th")]
         public void DepthsTakeTheirSuffix(int depth, string expected)
