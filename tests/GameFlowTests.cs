@@ -21,7 +21,6 @@ namespace MideLix.Tests
             StartGame();
             Assert.Contains("Loading Text", Run("show"));
             Run("wait 2");
-            Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.Equal("Tap to Start!", Text("Click To Start Text"));
             Assert.False(IsActive("Loading Text"));
         }

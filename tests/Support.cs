@@ -43,7 +43,6 @@ namespace MideLix.Tests
             Application.logMessageReceived -= collect;
             Engine.Reset();
             Application.platform = RuntimePlatform.LinuxPlayer;
-            UnityEngine.InputSystem.Touchscreen.Remove();
             Assert.DoesNotContain(log, line => line.StartsWith("exception:"));
         }
     }

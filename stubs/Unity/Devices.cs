@@ -40,7 +40,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Application.Log($"debug: {message}");
-        public static void LogWarning(object message) => Application.Log($"warning: {message}", LogType.Warning);
         public static void LogError(object message) => Application.Log($"error: {message}", LogType.Error);
         public static void LogException(Exception exception) => Application.Log($"exception: {exception}", LogType.Exception);
     }
@@ -136,7 +135,6 @@ namespace UnityEngine
             File.WriteAllLines(FilePath, Values.Select(p => p.Key + "\t" + p.Value));
         }
 
-        public static bool HasKey(string key) => Values.ContainsKey(key);
     }
 
     public static class Input
@@ -164,7 +162,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        public bool isPlaying { get; private set; }
 
         private void Print(string what)
         {
@@ -173,13 +170,11 @@ namespace UnityEngine
 
         public void Play()
         {
-            isPlaying = isActiveAndEnabled;
             Print($"play {clip?.name}");
         }
 
         public void Stop()
         {
-            isPlaying = false;
             Print($"stop {clip?.name}");
         }
 
@@ -189,14 +184,12 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
-        public Material material;
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public bool flipX;
-        public Color color = Color.white;
     }
 
     public class Canvas : Behaviour
@@ -229,8 +222,6 @@ namespace UnityEngine
             if (isActiveAndEnabled && events.TryGetValue(id, out var list))
                 foreach (var (seconds, action) in list) Engine.StartCoroutine(this, FireAfter(seconds, action));
         }
-
-        public void SetTrigger(string name) => SetTrigger(StringToHash(name));
 
         /// <summary>Stand-in for an animation event: the given time after the trigger, the clip
         /// calls the action.</summary>
@@ -292,8 +283,6 @@ namespace UnityEngine.Audio
             Application.Log($"mixer: {name} = {value} dB");
             return true;
         }
-
-        public bool GetFloat(string name, out float value) => parameters.TryGetValue(name, out value);
     }
 }
 

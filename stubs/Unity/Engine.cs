@@ -48,6 +48,7 @@ namespace UnityEngine
             pendingScene = null;
             suspended = 0;
             Time.Reset();
+            InputSystem.Touchscreen.current = null;
         }
 
         internal static IDisposable SuspendMessages()
@@ -225,7 +226,6 @@ namespace UnityEngine
             pendingScene = null;
             foreach (GameObject root in roots.ToList())
                 if (!root.keptOnLoad) Object.Destroy(root);
-            SceneManagement.SceneManager.activeScene = scene;
             var before = new HashSet<GameObject>(roots);
             using (SuspendMessages()) sceneBuilders[scene]();
             foreach (GameObject root in roots.Where(r => !before.Contains(r)).ToList())
@@ -270,7 +270,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
@@ -281,13 +280,12 @@ namespace UnityEngine
             unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
-            unscaledTime += dt;
             realtimeSinceStartup += dt;
         }
 
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0;
+            deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = 0;
             timeScale = 1f;
             frameCount = 0;
         }
@@ -296,21 +294,12 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
-        internal static string activeScene;
-
         /// <summary>Registers the host's builder for a scene (what Unity reads from a scene file).</summary>
         public static void AddSceneBuilder(string sceneName, System.Action build) => Engine.sceneBuilders[sceneName] = build;
 
         /// <summary>Loads at the end of the frame: every object not kept by DontDestroyOnLoad goes.</summary>
         public static void LoadScene(string sceneName) => Engine.pendingScene = sceneName;
-
-        public static Scene GetActiveScene() => new Scene { name = activeScene };
     }
 }

@@ -48,7 +48,6 @@ namespace UnityEngine
             foreach (GameObject go in Engine.AllObjects())
             {
                 if (!go.activeInHierarchy) continue;
-                if (go is T self) return self;
                 foreach (Component c in go.components)
                     if (c is T found) return found;
             }
@@ -79,7 +78,6 @@ namespace UnityEngine
         {
             var clone = new GameObject(source.name, parent);
             clone.activeSelf = source.activeSelf;
-            clone.tag = source.tag;
             map[source] = clone;
             foreach (Component c in source.components)
             {
@@ -133,9 +131,7 @@ namespace UnityEngine
         [NonSerialized] internal readonly List<Component> components = new List<Component>();
         [NonSerialized] internal bool keptOnLoad;
         public bool activeSelf { get; internal set; } = true;
-        public string tag = "Untagged";
         public Transform transform { get; }
-        public GameObject gameObject => this;
 
         public GameObject(string name) : this(name, null) { }
 
@@ -223,7 +219,6 @@ namespace UnityEngine
         public GameObject gameObject { get => owner; internal set => owner = value; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag => gameObject.tag;
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
@@ -253,7 +248,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
     public class ScriptableObject : Object
@@ -293,8 +287,6 @@ namespace UnityEngine
             }
             return current;
         }
-
-        public void SetParent(Transform newParent) => SetParent(newParent, true);
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {

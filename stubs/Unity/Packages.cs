@@ -19,7 +19,7 @@ namespace UnityEngine.InputSystem
     public class Touchscreen
     {
         /// <summary>Null until a touch position is given.</summary>
-        public static Touchscreen current { get; private set; }
+        public static Touchscreen current { get; internal set; }
         public Vector2Control position { get; } = new Vector2Control();
 
         /// <summary>Stand-in for the device reporting a touch at the given pixel.</summary>
@@ -28,9 +28,6 @@ namespace UnityEngine.InputSystem
             current ??= new Touchscreen();
             current.position.value = pixel;
         }
-
-        /// <summary>Stand-in for the device being removed.</summary>
-        public static void Remove() => current = null;
     }
 }
 
@@ -94,15 +91,8 @@ namespace UnityEngine.Experimental.U2D.Animation
     public class SpriteResolver : MonoBehaviour
     {
         private static readonly Dictionary<string, Sprite> library = new Dictionary<string, Sprite>();
-        private string category, label;
-
-        public string GetCategory() => category;
-        public string GetLabel() => label;
-
         public bool SetCategoryAndLabel(string category, string label)
         {
-            this.category = category;
-            this.label = label;
             string key = category + "/" + label;
             if (!library.TryGetValue(key, out Sprite sprite)) library[key] = sprite = new Sprite { name = key };
             SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
