@@ -43,6 +43,7 @@ namespace MideLix.Tests
             Application.logMessageReceived -= collect;
             Engine.Reset();
             Application.platform = RuntimePlatform.LinuxPlayer;
+            Directory.Delete(dataDirectory, true);
             Assert.DoesNotContain(log, line => line.StartsWith("exception:"));
         }
     }
