@@ -99,7 +99,7 @@ namespace MideLix.Host
         /// pawn's tile, the camera and the last animation triggered.</summary>
         public static string Show(string name)
         {
-            IEnumerable<GameObject> objects = name == null ? Engine.AllObjects() : Under(Find(name));
+            IEnumerable<GameObject> objects = name == null ? Engine.AllObjects() : Engine.Hierarchy(Find(name));
             var sb = new StringBuilder();
             foreach (GameObject go in objects.Where(o => o.activeInHierarchy))
             {
@@ -130,14 +130,6 @@ namespace MideLix.Host
                 if (parts.Count > 0) sb.AppendLine($"{go.name}: {string.Join(", ", parts)}");
             }
             return sb.ToString();
-        }
-
-        private static IEnumerable<GameObject> Under(GameObject root)
-        {
-            yield return root;
-            foreach (Transform child in root.transform)
-                foreach (GameObject go in Under(child.gameObject))
-                    yield return go;
         }
     }
 }

@@ -21,15 +21,16 @@ namespace UnityEngine
         public static IEnumerable<GameObject> AllObjects()
         {
             foreach (GameObject root in roots.ToList())
-                foreach (GameObject go in Walk(root))
+                foreach (GameObject go in Hierarchy(root))
                     yield return go;
         }
 
-        private static IEnumerable<GameObject> Walk(GameObject go)
+        /// <summary>The object and everything under it, depth first.</summary>
+        public static IEnumerable<GameObject> Hierarchy(GameObject go)
         {
             yield return go;
             foreach (Transform child in go.transform.children.ToList())
-                foreach (GameObject inner in Walk(child.gameObject))
+                foreach (GameObject inner in Hierarchy(child.gameObject))
                     yield return inner;
         }
 
@@ -197,9 +198,9 @@ namespace UnityEngine
         {
             Time.Advance(dt);
             List<MonoBehaviour> live = LiveBehaviours();
-            foreach (MonoBehaviour b in live.Where(b => !b.started))
+            foreach (MonoBehaviour b in live)
             {
-                if (!b.isActiveAndEnabled || b.started) continue;
+                if (b.started || !b.isActiveAndEnabled) continue;
                 b.started = true;
                 if (Send(b, "Start") is IEnumerator routine) b.StartCoroutine(routine);
             }
