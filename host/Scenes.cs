@@ -368,7 +368,10 @@ namespace MideLix.Host
         {
             GameObject panel = Obj("Depth Panel", root, false);
             var depthPanel = panel.AddComponent<DepthPanel>();
-            panel.AddComponent<Animator>().AddTriggerEvent("Hide", hideClipLength, depthPanel.HideDepthPanel);
+            // Unscaled, so the panel still hides after its Stop button has stopped time.
+            var animator = panel.AddComponent<Animator>();
+            animator.updateMode = AnimatorUpdateMode.UnscaledTime;
+            animator.AddTriggerEvent("Hide", hideClipLength, depthPanel.HideDepthPanel);
             Set(depthPanel, "currentDepthText", Text("Current Depth Text", panel.transform))
                 .Set("gainedCoinsPerQuestionText", Text("Gained Coins Text", panel.transform))
                 .Set("lostCoinsPerQuestionText", Text("Lost Coins Text", panel.transform))

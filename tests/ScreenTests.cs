@@ -131,10 +131,14 @@ namespace MideLix.Tests
 
             Game.depth = 3;
             Game.ChangeVoidCoins(5);
-            Game.ChangeVoidCoins(-10);
+            Walk(2);
+            Run("wait 4.5", $"click {AnswerButton(false)}", "wait 2.5");
             Assert.Equal(0, Game.voidCoins);
             Assert.Equal(GameState.GameOver, Game.GameState);
             Assert.False(IsActive("New Highscore Plaque"));
+            Assert.Contains("<b>Wrong Answers:</b> 1", Text("Game Stats Text"));
+            Run("wait 5");
+            Assert.False(IsActive("Roll The Dice Button"));
         }
     }
 }

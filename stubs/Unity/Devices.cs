@@ -12,6 +12,7 @@ namespace UnityEngine
 {
     public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, WebGLPlayer }
     public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum AnimatorUpdateMode { Normal, UnscaledTime }
 
     public static class Application
     {
@@ -205,6 +206,8 @@ namespace UnityEngine
         private readonly Dictionary<int, float> floats = new Dictionary<int, float>();
         [NonSerialized] private Dictionary<int, List<(float, Action)>> events = new Dictionary<int, List<(float, Action)>>();
         public string lastTrigger;
+        /// <summary>An unscaled animator's clips play on while Time.timeScale is zero.</summary>
+        public AnimatorUpdateMode updateMode;
 
         public static int StringToHash(string name)
         {
@@ -232,9 +235,10 @@ namespace UnityEngine
             events[id].Add((time, animationEvent));
         }
 
-        private static System.Collections.IEnumerator FireAfter(float seconds, Action action)
+        private System.Collections.IEnumerator FireAfter(float seconds, Action action)
         {
-            yield return new WaitForSeconds(seconds);
+            if (updateMode == AnimatorUpdateMode.UnscaledTime) yield return new WaitForSecondsRealtime(seconds);
+            else yield return new WaitForSeconds(seconds);
             action();
         }
     }

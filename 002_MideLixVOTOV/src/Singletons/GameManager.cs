@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
@@ -153,9 +154,14 @@ namespace MideLix.VOTOV.Singletons
             boardMaster.StartBoardMovement();
         }
 
+        /// <summary>
+        /// Time stands still until the restart: nothing more happens on the board or in trivia,
+        /// while the coin counter and tweens go on in real time.
+        /// </summary>
         public void GameOver()
         {
             GameState = GameState.GameOver;
+            Time.timeScale = 0f;
 
             bool newHighscore = voidCoins > highscore;
             if (newHighscore)
@@ -168,7 +174,8 @@ namespace MideLix.VOTOV.Singletons
         }
 
         /// <summary>
-        /// A loss that would take the coins below zero loses the game.
+        /// A loss that would take the coins below zero loses the game at the end of the frame, once
+        /// the answer that lost them is counted.
         /// </summary>
         public void ChangeVoidCoins(int value)
         {
@@ -180,7 +187,13 @@ namespace MideLix.VOTOV.Singletons
             ChangedCoinsEvent?.Invoke(value);
 
             if (lostAllCoins)
+                StartCoroutine(GameOverAtEndOfFrame());
+
+            IEnumerator GameOverAtEndOfFrame()
+            {
+                yield return new WaitForEndOfFrame();
                 GameOver();
+            }
         }
 
         public bool CanPlayerPurchase(int cost) => voidCoins >= cost;
@@ -214,6 +227,7 @@ namespace MideLix.VOTOV.Singletons
 
         public void RestartGame()
         {
+            Time.timeScale = 1f;
             GlobalManager.Instance.ChangeScene("Game", 100);
         }
 
