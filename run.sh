@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Starts the trivia server stand-in (static files on loopback) and the game; the server stops
-# when the game ends. Options go to the game: --seed N, --data DIR, --playtesting.
+# when the game ends. Options go to the game: --seed N, --data DIR, --playtesting, --webgl URL.
 set -e
 here=$(cd "$(dirname "$0")" && pwd)
 port=${TRIVIA_PORT:-8765}

@@ -30,6 +30,8 @@ namespace MideLix.Host
             Application.persistentDataPath = options.DataDirectory;
             Directory.CreateDirectory(options.DataDirectory);
             Application.productName = "VOTOV";
+            Application.platform = options.WebGLPage == null ? RuntimePlatform.LinuxPlayer : RuntimePlatform.WebGLPlayer;
+            Application.absoluteURL = options.WebGLPage ?? string.Empty;
             if (options.Seed.HasValue) UnityEngine.Random.InitState(options.Seed.Value);
             Application.quitting += () => Quitting = true;
             Scenes.Register(options);
@@ -77,10 +79,17 @@ namespace MideLix.Host
             return string.Empty;
         }
 
-        /// <summary>The first active object of that name.</summary>
-        public static GameObject Find(string name) =>
-            Engine.AllObjects().FirstOrDefault(go => go.activeInHierarchy && go.name == name)
-            ?? throw new ArgumentException($"No active object named '{name}'");
+        /// <summary>The first active object of that name; where none has it, a number after the name
+        /// picks one of several of the rest, counted from 1 in the order that show prints them.</summary>
+        public static GameObject Find(string name)
+        {
+            List<GameObject> active = Engine.AllObjects().Where(go => go.activeInHierarchy).ToList();
+            int split = name.LastIndexOf(' ');
+            if (!active.Any(go => go.name == name) && split > 0 && int.TryParse(name.Substring(split + 1), out int number)
+                && active.Where(go => go.name == name.Substring(0, split)).ElementAtOrDefault(number - 1) is GameObject numbered)
+                return numbered;
+            return active.FirstOrDefault(go => go.name == name) ?? throw new ArgumentException($"No active object named '{name}'");
+        }
 
         /// <summary>As Unity's event system: the event goes to the nearest object, from the target
         /// up, that has a handler for it, and to every handler on that object.</summary>

@@ -4,7 +4,7 @@ using System.IO;
 namespace MideLix.Host
 {
     /// <summary>
-    /// The program's options: --seed N, --data DIR, --server URL, --playtesting.
+    /// The program's options: --seed N, --data DIR, --server URL, --playtesting, --webgl URL.
     /// </summary>
     public sealed class HostOptions
     {
@@ -14,6 +14,8 @@ namespace MideLix.Host
         /// <summary>Where the trivia server serves its questions; the game info lies beside them.</summary>
         public string ServerURL { get; set; } = "http://127.0.0.1:8765/questions.json";
         public bool Playtesting { get; set; }
+        /// <summary>The page a WebGL build runs on; null for a Linux player.</summary>
+        public string WebGLPage { get; set; }
         public string DatabasePath { get; set; } = Path.Combine(AppContext.BaseDirectory, "data", "Database.json");
 
         public string ServerInfoURL =>
@@ -30,7 +32,8 @@ namespace MideLix.Host
                     case "--data": options.DataDirectory = Path.GetFullPath(args[++i]); break;
                     case "--server": options.ServerURL = args[++i]; break;
                     case "--playtesting": options.Playtesting = true; break;
-                    default: throw new ArgumentException($"Unknown option '{args[i]}'. Options: --seed N, --data DIR, --server URL, --playtesting");
+                    case "--webgl": options.WebGLPage = args[++i]; break;
+                    default: throw new ArgumentException($"Unknown option '{args[i]}'. Options: --seed N, --data DIR, --server URL, --playtesting, --webgl URL");
                 }
             }
             return options;
