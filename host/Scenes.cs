@@ -512,9 +512,7 @@ namespace MideLix.Host
 
             public Fields<T> Set(string field, object value)
             {
-                FieldInfo info = null;
-                for (Type t = Target.GetType(); info == null && t != null; t = t.BaseType)
-                    info = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                FieldInfo info = AssetReader.FindField(Target.GetType(), field);
                 (info ?? throw new MissingFieldException(Target.GetType().Name, field)).SetValue(Target, value);
                 return this;
             }
