@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Linq;
 using Xunit;
 using MideLix.VOTOV.Data;
@@ -25,6 +26,21 @@ namespace MideLix.Tests
             Assert.Single(Hand);
             Run("wait 4");
             Assert.Equal("Tile 06 Combo Up", Pawn.currentTile.name);
+        }
+
+        [Fact]
+        public void G06_AnOddHandFansAroundItsUprightMiddleCardAndEveryCardSettles()
+        {
+            StartPlaying();
+            for (int i = 0; i < 3; i++) Draw("dice-six");
+            bool settled = false;
+            IEnumerator Settle() { yield return Hand[0].UpdateCardMovement(); settled = true; }
+            Hand[0].StartCoroutine(Settle());
+            Run("wait 0.5");
+            Assert.True(settled);
+            Assert.Equal(new[] { -100f, 0f, 100f }, Hand.Select(card => card.transform.localPosition.x));
+            Assert.Equal(-30f, Hand[1].transform.GetChild(0).localPosition.y);
+            Assert.Equal(0f, Hand[1].transform.GetChild(0).rotation.eulerAngles.z);
         }
 
         [Fact]
@@ -68,6 +84,20 @@ namespace MideLix.Tests
             Run("wait 4.5");
             Assert.Equal(15, Game.voidCoins);
             Assert.Equal(GameState.RollDiceBoard, Game.GameState);
+        }
+
+        [Fact]
+        public void G06_ChangeQuestionShowsAnotherQuestionWhenItsCategoryHasNoOther()
+        {
+            StartPlaying();
+            Walk(1);
+            string before = Text("Question Text");
+            TriviaHandler trivia = Game.triviaHandler;
+            trivia.questionPool.RemoveAll(q => q.category == trivia.askedQuestions.Single().category);
+            Play(Draw("change-question"));
+            Assert.Equal(GameState.Trivia, Game.GameState);
+            Run("wait 3");
+            Assert.NotEqual(before, Text("Question Text"));
         }
 
         private static int Price(int slot) => Text($"Buy Slot {slot} Label") is var price && price == "Free!" ? 0 : int.Parse(price.Replace(",", ""));

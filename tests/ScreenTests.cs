@@ -98,7 +98,7 @@ namespace MideLix.Tests
         public void G09_StoppingAtDepthEndsTheGameWithAHighscoreAndRestartStartsAgain()
         {
             StartPlaying();
-            Assert.False(IsActive("Quit Game Button"));
+            Assert.True(IsActive("Quit Game Button"));
             Game.ChangeVoidCoins(40);
             Pawn.MoveToTile(Tile(15));
             Walk(1);
@@ -117,6 +117,17 @@ namespace MideLix.Tests
             Assert.Equal(0, Game.voidCoins);
             Assert.Equal(40, Game.highscore);
             Assert.Equal("Highscore: 40", Text("Highscore Text"));
+            Run("click Quit Game Button");
+            Assert.True(host.Quitting);
+        }
+
+        [Fact]
+        public void G09_AWebGLBuildHasNoQuitButton()
+        {
+            StartGame(webGLPage: "https://studio.example/");
+            Run("wait 2");
+            Assert.Equal("Tap to Start!", Text("Click To Start Text"));
+            Assert.False(IsActive("Quit Game Button"));
         }
 
         [Fact]

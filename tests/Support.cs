@@ -56,11 +56,11 @@ namespace MideLix.Tests
         protected GameHost host;
         protected TestServer server;
 
-        protected GameHost StartGame(bool withServer = true, bool playtesting = false, int seed = 7)
+        protected GameHost StartGame(bool withServer = true, bool playtesting = false, int seed = 7, string webGLPage = null)
         {
             server ??= new TestServer();
             if (withServer) server.Files["/questions.json"] = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "trivia-server", "questions.json"));
-            host = new GameHost(new HostOptions { DataDirectory = dataDirectory, ServerURL = server.Url + "questions.json", Playtesting = playtesting, Seed = seed });
+            host = new GameHost(new HostOptions { DataDirectory = dataDirectory, ServerURL = server.Url + "questions.json", Playtesting = playtesting, Seed = seed, WebGLPage = webGLPage });
             return host;
         }
 

@@ -86,15 +86,16 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void InputSystemCursorPutsItsImageAtTheTouchAndHidesTheSystemCursor()
+        public void InputSystemCursorShowsItsImageAtTheMouseThenTheTouchAndHidesTheSystemCursor()
         {
-            Touchscreen.Touch(new Vector2(300, 200));
+            Input.mousePosition = new Vector3(300, 200);
             var (cursor, image) = CursorObject();
             var cursorBase = cursor.AddComponent<GameCursorInputSystemBase>();
             Cursor.visible = true;
             Engine.Frame(0.1f);
-            Assert.False(image.enabled);
+            Assert.True(image.enabled);
             Assert.False(Cursor.visible);
+            Assert.Equal(new Vector3(300, 200, 0), image.transform.position);
             Touchscreen.Touch(new Vector2(500, 100));
             Engine.Frame(0.1f);
             Assert.Equal(new Vector2(500, 100), cursorBase.mousePixelPosition);
@@ -111,7 +112,7 @@ namespace MideLix.Tests
             Input.mousePosition = new Vector3(70, 90);
             Engine.Frame(0.1f);
             Assert.Equal(new Vector3(70, 90, 0), cursor.transform.position);
-            Assert.False(image.enabled);
+            Assert.True(image.enabled);
         }
 
         [Fact]

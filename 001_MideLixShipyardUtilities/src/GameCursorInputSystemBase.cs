@@ -35,10 +35,10 @@ namespace MideLix.Shipyard.Utilities
             cursorRect = transform.GetChild(0).GetComponent<RectTransform>();
             cursorImage = cursorRect.GetComponent<Image>();
 
-            // Positions the image once before it is hidden, so it does not first appear at its
-            // prefab spot.
+            // Positions the image before it is shown, so it does not first appear at its prefab
+            // spot.
             UpdateCursorPosition();
-            cursorImage.enabled = false;
+            cursorImage.enabled = true;
         }
         
        
@@ -56,7 +56,6 @@ namespace MideLix.Shipyard.Utilities
             // Move our image to the mouse position.
             if (cursorRect != null)
             {
-                // Runs every frame while the image stays hidden by Start.
                 UpdateCursorPosition();
             }
         }
@@ -66,9 +65,8 @@ namespace MideLix.Shipyard.Utilities
         /// </summary>
         private void UpdateCursorPosition()
         {
-            // Reads the touchscreen position, not the mouse; Touchscreen.current is null when no
-            // touchscreen is present.
-            mousePixelPosition      = Touchscreen.current.position.ReadValue();
+            // Reads the pointer in use: the mouse on a desktop, the touch on a touchscreen.
+            mousePixelPosition      = Pointer.current.position.ReadValue();
             // Screen pixels are written straight to a world position, which matches only on a
             // screen-space overlay canvas.
             cursorRect.transform.position = mousePixelPosition;

@@ -35,7 +35,7 @@ namespace MideLix.Shipyard.Utilities
             cursorImage = cursorRect.GetComponent<Image>();
 
             UpdateCursorPosition();
-            cursorImage.enabled = false;
+            cursorImage.enabled = true;
         }
         
        

@@ -16,11 +16,24 @@ namespace UnityEngine.InputSystem
         public Vector2 ReadValue() => value;
     }
 
-    public class Touchscreen
+    public class Pointer
+    {
+        /// <summary>The pointer in use: the touchscreen once a touch is given, else the mouse.</summary>
+        public static Pointer current => (Pointer)Touchscreen.current ?? Mouse.current;
+        public virtual Vector2Control position { get; } = new Vector2Control();
+    }
+
+    /// <summary>The desktop's mouse, at the legacy Input.mousePosition.</summary>
+    public class Mouse : Pointer
+    {
+        public static Mouse current { get; } = new Mouse();
+        public override Vector2Control position => new Vector2Control { value = Input.mousePosition };
+    }
+
+    public class Touchscreen : Pointer
     {
         /// <summary>Null until a touch position is given.</summary>
         public static Touchscreen current { get; internal set; }
-        public Vector2Control position { get; } = new Vector2Control();
 
         /// <summary>Stand-in for the device reporting a touch at the given pixel.</summary>
         public static void Touch(Vector2 pixel)

@@ -20,9 +20,8 @@ namespace MideLix.Shipyard.Utilities.Extensions
 			{
 				float start = 0;
 
-				// Uses <= so the first frame at 0 is included; with a duration of 0 the lerp gets
-				// 0/0, a NaN step, before the final call.
-				while (start <= duration)
+				// The first frame, at 0, is included; a duration of 0 goes straight to the final call.
+				while (start < duration)
 				{
 					float val = Mathf.Lerp(from, to, start / duration);
 					step?.Invoke(val);
@@ -53,7 +52,7 @@ namespace MideLix.Shipyard.Utilities.Extensions
 			{
 				float start = 0;
 
-				while (start <= duration)
+				while (start < duration)
 				{
 					float val_x = Mathf.Lerp(from.x, to.x, start / duration);
 					float val_y = Mathf.Lerp(from.y, to.y, start / duration);

@@ -450,15 +450,16 @@ namespace MideLix.VOTOV.Singletons
         {
             gameManager.GameState = GameState.TriviaAnswered;
             isFrozen = true;
-            // Looks for a same-category replacement first, using fresh questions before repeats.
-            askedQuestion = questionPool.FindAll(x => x.category == askedQuestion.category).RandomFromList() ??
-                            askedQuestions.FindAll(x => x.category == askedQuestion.category).RandomFromList();
+            var changedQuestion = askedQuestion;
+            // Looks for a same-category replacement first, using fresh questions before repeats;
+            // the changed question itself is never picked again.
+            askedQuestion = questionPool.FindAll(x => x.category == changedQuestion.category).RandomFromList() ??
+                            askedQuestions.FindAll(x => x.category == changedQuestion.category && x != changedQuestion).RandomFromList();
 
-            // The fallback question is only picked, not shown, and the state stays TriviaAnswered.
+            // Without one, any other question is shown; with no other question at all, the same.
             if (askedQuestion == null)
             {
-                askedQuestion = questionPool.RandomFromList() ?? askedQuestions.RandomFromList();
-                return;
+                askedQuestion = questionPool.RandomFromList() ?? askedQuestions.FindAll(x => x != changedQuestion).RandomFromList() ?? changedQuestion;
             }
 
             if (questionPool.Contains(askedQuestion))

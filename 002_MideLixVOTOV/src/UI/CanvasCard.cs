@@ -145,7 +145,7 @@ namespace MideLix.VOTOV.UI
 
                 currentTime += Time.deltaTime;
                 yield return null;
-            } while (currentTime < animationTime || (Vector2)cardRect.transform.position != newTargetPosition);
+            } while (currentTime < animationTime || (Vector2)cardRect.transform.localPosition != newTargetPosition);
         }
 
         public void OnPointerEnter(PointerEventData eventData)

@@ -75,7 +75,8 @@ namespace MideLix.VOTOV.UI
             gameManager.ChangedCoinsEvent += ShowChangedCoinsText;
             triviaHandler.CorrectAnswerComboEvent += UpdateCorrectAnswerCombo;
 
-            Destroy(quitButton);
+            // A WebGL page can't be quit, so its build has no quit button.
+            if (Application.platform == RuntimePlatform.WebGLPlayer) Destroy(quitButton);
 
             // Initialize the correct answer combo and coins display
             UpdateCorrectAnswerCombo(triviaHandler.correctAnswerCombo);

@@ -60,7 +60,7 @@ namespace MideLix.VOTOV.UI
 
             var isEven = cardsInCanvas.Count % 2 == 0;
 
-            var middleCard = cardsInCanvas.Count / 2f;
+            var middleCard = cardsInCanvas.Count / 2;
             var spaceBetweenCards = 100f;
 
             // Past 6 cards, spacing shrinks by 5 per extra card, e.g. 8 cards use 90 units.

@@ -29,7 +29,7 @@ namespace MideLix.VOTOV.Logic.Tiles
             //Create an event to catch the dice roll value well. 
             boardMaster.CallOnDiceRoll += GetCoinsOfValue;
             //Tell the boardmaster to start the tile dice roll sequence (roll the dice while displaying text)
-            boardMaster.StartTileRollTheDice("Tap to Roll the Dice for times 10 V-Coins!");
+            boardMaster.StartTileRollTheDice($"Tap to Roll the Dice for times {coinMultiplier} V-Coins!");
             //Will call GetCoinsOfValue when the dice finish rolling
         }
 
