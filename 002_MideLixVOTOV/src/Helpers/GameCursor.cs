@@ -43,9 +43,6 @@ namespace MideLix.VOTOV.Helpers
 
             //Hide the cursor at the start
             cursorImage.enabled = false;
-
-            Canvas canvas = GetComponent<Canvas>();
-            canvas.sortingOrder = canvas.sortingOrder;
         }
 
         private void Update()
@@ -89,7 +86,6 @@ namespace MideLix.VOTOV.Helpers
             }
             else
             {
-                tooltipIcon.gameObject.SetActive(false);
                 tooltipIcon.gameObject.SetActive(false);
             }
 

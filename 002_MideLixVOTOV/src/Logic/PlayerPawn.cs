@@ -132,13 +132,11 @@ namespace MideLix.VOTOV.Logic
 
         public void MoveToTile(BoardTile tile)
         {
-            var pwTr = transform;
-            
             // On the first placement the flip is left as is, since there is no previous tile to
             // face away from.
-            if (currentTile != null) spriteRenderer.flipX = tile.transform.position.x < pwTr.position.x;
+            if (currentTile != null) spriteRenderer.flipX = tile.transform.position.x < transform.position.x;
             currentTile = tile; 
-            pwTr.position = currentTile.transform.position - new Vector3(0, 0.1f, 0);
+            transform.position = currentTile.transform.position - new Vector3(0, 0.1f, 0);
         }
 
         public void PlayTeleporterParticles()

@@ -215,7 +215,7 @@ namespace MideLix.VOTOV.UI
 
         public void ButtonQuitGame()
         {
-            SingletonBehaviour<GlobalManager>.Instance.QuitGame();
+            GlobalManager.Instance.QuitGame();
         }
     }
 }

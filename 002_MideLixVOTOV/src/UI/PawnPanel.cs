@@ -9,7 +9,7 @@ namespace MideLix.VOTOV.UI
 
 	public class PawnPanel : MonoBehaviour
 	{
-		[HeaderAttribute("Components")]
+		[Header("Components")]
 		[SerializeField] private Image pawnImage;
 		[SerializeField] private Image pawnShadowImage;
 		[SerializeField] private TextMeshProUGUI pawnNameText;
@@ -27,7 +27,7 @@ namespace MideLix.VOTOV.UI
 
 		public void OpenPanel()
 		{
-			base.gameObject.SetActive(true);
+			gameObject.SetActive(true);
 			// Unlocked count against the full database, e.g. "Unlocked: 3/10".
 			pawnsUnlockedText.text = $"Unlocked: {gameManager.pawns.Count}/{GlobalManager.Instance.Database.Pawns.Count}";
 			// Assumes the equipped pawn is in the database; IndexOf otherwise gives -1, which
@@ -94,6 +94,6 @@ namespace MideLix.VOTOV.UI
             OpenPanel();
         }
 
-		public void ClosePanel() => base.gameObject.SetActive(false);
+		public void ClosePanel() => gameObject.SetActive(false);
     }
 }
