@@ -93,7 +93,7 @@ namespace MideLix.Tests
         public void G04_WrongAnswerResetsTheComboAndShowsBoth()
         {
             StartPlaying();
-            Game.triviaHandler.IncreasesCombo(2);
+            Game.triviaHandler.IncreaseCombo(2);
             Walk(2);
             Run("wait 4.5");
             string wrong = AnswerButton(false);
@@ -125,7 +125,7 @@ namespace MideLix.Tests
         public void G05_ComboResetFreeItemAndPlainTilesHandBackToTheBoard()
         {
             StartPlaying();
-            Game.triviaHandler.IncreasesCombo(3);
+            Game.triviaHandler.IncreaseCombo(3);
             Pawn.MoveToTile(Tile(8));
             Walk(1);
             Assert.Single(Find<CardContainer>("Card Container").GetComponentsInChildrenOf<CanvasCard>());

@@ -130,7 +130,7 @@ namespace MideLix.Tests
             Assert.Equal(arms == "Tothev Changeable Arms/Open Arms", !Find<SpriteRenderer>("Plasma").enabled);
             Run("click Start Button");
             Assert.Equal("Correct", thothev.lastTrigger);
-            Game.triviaHandler.IncreasesCombo(5);
+            Game.triviaHandler.IncreaseCombo(5);
             Game.thothevAnimator.ShowApplause();
             Assert.True(IsActive("Applause"));
 

@@ -93,7 +93,7 @@ namespace MideLix.Tests
         {
             StartPlaying();
             Game.depth = 4;
-            Game.triviaHandler.IncreasesCombo(4);
+            Game.triviaHandler.IncreaseCombo(4);
             Walk(2);
             Run("wait 16", $"click {AnswerButton(true)}", "wait 2.5");
             Assert.Equal(10 + 3 * 5 + 3 + 2 * (5 - 3), Game.voidCoins);

@@ -18,16 +18,16 @@ namespace MideLix.Shipyard.Utilities.Extensions
 			// Time is unscaled, so the tween still runs while Time.timeScale is zero.
 			IEnumerator FloatLerp()
 			{
-				float start = 0;
+				float elapsed = 0;
 
 				// The first frame, at 0, is included; a duration of 0 goes straight to the final call.
-				while (start < duration)
+				while (elapsed < duration)
 				{
-					float val = Mathf.Lerp(from, to, start / duration);
+					float val = Mathf.Lerp(from, to, elapsed / duration);
 					step?.Invoke(val);
 
 					yield return null;
-					start += Time.unscaledDeltaTime;
+					elapsed += Time.unscaledDeltaTime;
 				}
 				
 				// Ensures the last value is exactly the target, since elapsed time rarely lands on
@@ -50,16 +50,16 @@ namespace MideLix.Shipyard.Utilities.Extensions
 			// Same timing rules as the float version, applied per axis.
 			IEnumerator VectorLerp()
 			{
-				float start = 0;
+				float elapsed = 0;
 
-				while (start < duration)
+				while (elapsed < duration)
 				{
-					float val_x = Mathf.Lerp(from.x, to.x, start / duration);
-					float val_y = Mathf.Lerp(from.y, to.y, start / duration);
+					float val_x = Mathf.Lerp(from.x, to.x, elapsed / duration);
+					float val_y = Mathf.Lerp(from.y, to.y, elapsed / duration);
 					step?.Invoke(new Vector2(val_x, val_y));
 
 					yield return null;
-					start += Time.unscaledDeltaTime;
+					elapsed += Time.unscaledDeltaTime;
 				}
 				
 				step?.Invoke(to);

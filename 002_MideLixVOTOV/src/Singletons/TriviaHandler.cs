@@ -186,10 +186,10 @@ namespace MideLix.VOTOV.Singletons
         }
 
         /// <summary>
-        /// Counts the question and adds it to the pool only if it passes every check; debugValue is
+        /// Counts the question and adds it to the pool only if it passes every check; questionCount is
         /// incremented once per accepted question.
         /// </summary>
-        public void ValidateQuestion(Question question, ref int debugValue)
+        public void ValidateQuestion(Question question, ref int questionCount)
         {
             if (string.IsNullOrEmpty(question.question))
             {
@@ -212,7 +212,7 @@ namespace MideLix.VOTOV.Singletons
                 return;
             }
 
-            debugValue++;
+            questionCount++;
             questionPool.Add(question);
         }
 
@@ -353,7 +353,7 @@ namespace MideLix.VOTOV.Singletons
         {
             thothevAnimator.SetThothevAnimation(correctAnimatorParam);
             correctAnswers++;
-            IncreasesCombo(1);
+            IncreaseCombo(1);
 
             // The combo is already incremented, so the answer that reaches the threshold triggers
             // applause.
@@ -395,7 +395,7 @@ namespace MideLix.VOTOV.Singletons
             ResumeBoardGame();
         }
 
-        public void IncreasesCombo(int value)
+        public void IncreaseCombo(int value)
         {
             correctAnswerCombo += value;
             CorrectAnswerComboEvent?.Invoke(correctAnswerCombo);

@@ -147,13 +147,13 @@ namespace MideLix.VOTOV.UI
             if (combo + 1 >= triviaHandler.answersNeededForBonus)
                 bonusTimeCoins = 3 + 2 * (combo + 1 - triviaHandler.answersNeededForBonus);
 
-            var stringBuldier = new StringBuilder();
-            stringBuldier.Append("<b>V-Coins (Void Coins)</b>\n");
-            stringBuldier.Append(string.Format("<color=#00FE0D>{0:N0} V-Coins per each correct answer.</color>\n", correctAnswerCoins));
+            var stringBuilder = new StringBuilder();
+            stringBuilder.Append("<b>V-Coins (Void Coins)</b>\n");
+            stringBuilder.Append(string.Format("<color=#00FE0D>{0:N0} V-Coins per each correct answer.</color>\n", correctAnswerCoins));
             // This figure is fixed text and is not computed here.
-            stringBuldier.Append("<color=#00FE0D>5 Bonus V-Coins per timer bonus.</color>\n");
-            stringBuldier.Append(string.Format("<color=#00FE0D>{0:N0} Bonus V-Coins at next combo.</color>\n", bonusTimeCoins));
-            comboTooltip.ChangeTooltipContents(comboTooltip.tooltipSprite, stringBuldier.ToString());
+            stringBuilder.Append("<color=#00FE0D>5 Bonus V-Coins per timer bonus.</color>\n");
+            stringBuilder.Append(string.Format("<color=#00FE0D>{0:N0} Bonus V-Coins at next combo.</color>\n", bonusTimeCoins));
+            comboTooltip.ChangeTooltipContents(comboTooltip.tooltipSprite, stringBuilder.ToString());
         }
 
         public void ShowGameOverScreen(bool newHighscore)

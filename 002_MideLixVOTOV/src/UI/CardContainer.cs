@@ -74,7 +74,7 @@ namespace MideLix.VOTOV.UI
             if (cardBeingHovered != null)
                 hoveredCardIndex = cardsInCanvas.IndexOf(cardBeingHovered);
 
-            var isEvenAditionalSpace = spaceBetweenCards / 2f;
+            var isEvenAdditionalSpace = spaceBetweenCards / 2f;
 
             for (int i = 0; i < cardsInCanvas.Count; i++)
             {
@@ -91,7 +91,7 @@ namespace MideLix.VOTOV.UI
                     // Even counts are shifted half a space so the fan is symmetric. With 4 cards
                     // at spacing 100, the positions are -150, -50, 50 and 150.
                     cardsFromMiddle = (i < middleCard) ? middleCard - i : i - middleCard + 1;
-                    posX = (i < middleCard) ? -cardsFromMiddle * spaceBetweenCards + isEvenAditionalSpace : cardsFromMiddle * spaceBetweenCards - isEvenAditionalSpace;
+                    posX = (i < middleCard) ? -cardsFromMiddle * spaceBetweenCards + isEvenAdditionalSpace : cardsFromMiddle * spaceBetweenCards - isEvenAdditionalSpace;
                 }
                 else
                 {

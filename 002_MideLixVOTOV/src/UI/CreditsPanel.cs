@@ -25,8 +25,8 @@ namespace MideLix.VOTOV.UI
             animator = GetComponent<Animator>();
 
             // A random Offset in 0..1 per pawn keeps the pawns from animating in lockstep.
-            foreach(var frog in pawnAnimators)
-                frog.SetFloat(offsetAnimatorParam, Random.Range(0f, 1f));
+            foreach(var pawnAnimator in pawnAnimators)
+                pawnAnimator.SetFloat(offsetAnimatorParam, Random.Range(0f, 1f));
         }
 
         public void ButtonOpenCreditsPanel()
@@ -44,13 +44,13 @@ namespace MideLix.VOTOV.UI
             {
                 if (developer.developer == pawn)
                 {
-                    foreach (var structure in developer.images)
-                        structure.color = Color.white;
+                    foreach (var image in developer.images)
+                        image.color = Color.white;
                 } 
                 else
                 {
-                    foreach (var structure in developer.images)
-                        structure.color = new Color(0.5f, 0.5f, 0.5f);
+                    foreach (var image in developer.images)
+                        image.color = new Color(0.5f, 0.5f, 0.5f);
                 }
             }
         }
@@ -59,8 +59,8 @@ namespace MideLix.VOTOV.UI
         {
             foreach (var developer in developerListings)
             {
-                foreach (var structure in developer.images)
-                    structure.color = Color.white;
+                foreach (var image in developer.images)
+                    image.color = Color.white;
             }
         }
 

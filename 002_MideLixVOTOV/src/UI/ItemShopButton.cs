@@ -143,11 +143,11 @@ namespace MideLix.VOTOV.UI
             
             // Uses Unity's object truthiness, so a missing card falls through to the pawn cost.
             // One of the two must be assigned.
-            int cardCost = purchasableCard
+            int cost = purchasableCard
                 ? purchasableCard.cost
                 : purchasablePawn.cost;
 
-            bool canPurchase = gameManager.CanPlayerPurchase(cardCost);
+            bool canPurchase = gameManager.CanPlayerPurchase(cost);
 
             // Cards also need room to be drawn. Pawns only need enough coins.
             if (purchasableCard && !gameManager.CanDrawCards())
@@ -189,11 +189,11 @@ namespace MideLix.VOTOV.UI
         {
             // Checked again on click, because coins or hand space may have changed since the last
             // CheckIfCanBuy.
-            int cardCost = purchasableCard
+            int cost = purchasableCard
                 ? purchasableCard.cost
                 : purchasablePawn.cost;
 
-            bool canPurchase = gameManager.CanPlayerPurchase(cardCost);
+            bool canPurchase = gameManager.CanPlayerPurchase(cost);
 
             if (purchasableCard && !gameManager.CanDrawCards())
             {
@@ -209,7 +209,7 @@ namespace MideLix.VOTOV.UI
             // Coins are deducted before CheckAllButtons so the other slots re-evaluate against the
             // new balance. This slot is still interactable at that moment and is disabled right
             // after.
-            gameManager.ChangeVoidCoins(-cardCost);
+            gameManager.ChangeVoidCoins(-cost);
             itemShopPanel.CheckAllButtons();
 
             button.interactable = false;

@@ -15,7 +15,7 @@ namespace MideLix.VOTOV.Logic.Cards
         /// </summary>
         public void UseCard(GameManager gM, Card card)
         {
-            gM.triviaHandler.IncreasesCombo(value);
+            gM.triviaHandler.IncreaseCombo(value);
         }
     }
 }

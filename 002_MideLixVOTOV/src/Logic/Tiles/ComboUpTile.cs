@@ -24,23 +24,23 @@ namespace MideLix.VOTOV.Logic.Tiles
         public void OnLandedOn()
         {
             //Create an event to catch the dice roll value well. 
-            boardMaster.CallOnDiceRoll += IncreaseRankByValue;
+            boardMaster.CallOnDiceRoll += IncreaseComboByValue;
             //Tell the boardmaster to start the tile dice roll sequence (roll the dice while displaying text)
             boardMaster.StartTileRollTheDice("Tap to Roll the Dice and Up Your Combo!");
-            //Will call IncreaseRankByValue when the dice finish rolling
+            //Will call IncreaseComboByValue when the dice finish rolling
         }
 
         /// <summary>
         /// Runs once per landing; if the unsubscribe were dropped, later rolls anywhere would keep
         /// raising the combo.
         /// </summary>
-        public void IncreaseRankByValue(int diceValue)
+        public void IncreaseComboByValue(int diceValue)
         {
             //Remove the event so the tile can be used again later 
             //and so it does not mess with other systems
-            boardMaster.CallOnDiceRoll -= IncreaseRankByValue;
+            boardMaster.CallOnDiceRoll -= IncreaseComboByValue;
             //Increase the combo by the dice roll
-            triviaHandler.IncreasesCombo(diceValue);
+            triviaHandler.IncreaseCombo(diceValue);
             //Finish tile behaviour
             OnTileFinished();
         }
