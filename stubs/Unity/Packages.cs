@@ -26,14 +26,14 @@ namespace UnityEngine.InputSystem
     /// <summary>The desktop's mouse, at the legacy Input.mousePosition.</summary>
     public class Mouse : Pointer
     {
-        public static Mouse current { get; } = new Mouse();
+        public static new Mouse current { get; } = new Mouse();
         public override Vector2Control position => new Vector2Control { value = Input.mousePosition };
     }
 
     public class Touchscreen : Pointer
     {
         /// <summary>Null until a touch position is given.</summary>
-        public static Touchscreen current { get; internal set; }
+        public static new Touchscreen current { get; internal set; }
 
         /// <summary>Stand-in for the device reporting a touch at the given pixel.</summary>
         public static void Touch(Vector2 pixel)
