@@ -12,7 +12,7 @@ namespace MideLix.Tests
         private CanvasCard[] Hand => Find<CardContainer>("Card Container").GetComponentsInChildrenOf<CanvasCard>();
 
         [Fact]
-        public void G06_HandShowsCardsPlayableOnlyInTheirScope()
+        public void HandShowsCardsPlayableOnlyInTheirScope()
         {
             StartPlaying();
             CanvasCard trivia = Draw("skip-question");
@@ -29,7 +29,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G06_AnOddHandFansAroundItsUprightMiddleCardAndEveryCardSettles()
+        public void AnOddHandFansAroundItsUprightMiddleCardAndEveryCardSettles()
         {
             StartPlaying();
             for (int i = 0; i < 3; i++) Draw("dice-six");
@@ -44,7 +44,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G06_BoardCardsMoveThePawnAndRaiseTheCombo()
+        public void BoardCardsMoveThePawnAndRaiseTheCombo()
         {
             StartPlaying();
             Play(Draw("combo-increase"));
@@ -58,7 +58,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G06_TriviaCardsFreezeSkipAndChangeTheQuestion()
+        public void TriviaCardsFreezeSkipAndChangeTheQuestion()
         {
             StartPlaying();
             Walk(2);
@@ -87,7 +87,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G06_ChangeQuestionShowsAnotherQuestionWhenItsCategoryHasNoOther()
+        public void ChangeQuestionShowsAnotherQuestionWhenItsCategoryHasNoOther()
         {
             StartPlaying();
             Walk(1);
@@ -113,7 +113,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G07_ShopSellsWhatIsAffordableAndHandsBackOnClose()
+        public void ShopSellsWhatIsAffordableAndHandsBackOnClose()
         {
             OpenShop(60);
             Assert.Equal(GameState.ItemShop, Game.GameState);
@@ -133,7 +133,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G07_AFullHandOrAnEmptyPurseBuysNothing()
+        public void AFullHandOrAnEmptyPurseBuysNothing()
         {
             OpenShop(0);
             Assert.All(new[] { 1, 2, 3 }, slot => Assert.Equal(Price(slot) == 0, Pressable(slot)));

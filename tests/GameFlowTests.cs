@@ -16,7 +16,7 @@ namespace MideLix.Tests
     public class GameFlowTests : GameTest
     {
         [Fact]
-        public void G01_ReleaseBuildWithoutGameInfoGoesStraightToTheGame()
+        public void ReleaseBuildWithoutGameInfoGoesStraightToTheGame()
         {
             StartGame();
             Assert.Contains("Loading Text", Run("show"));
@@ -26,7 +26,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G01_PlaytestingBuildWithoutServerInfoOnlyOffersQuitting()
+        public void PlaytestingBuildWithoutServerInfoOnlyOffersQuitting()
         {
             StartGame(playtesting: true);
             Run("wait 2");
@@ -40,7 +40,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G01_AnOutdatedReleaseMayContinueToTheGame()
+        public void AnOutdatedReleaseMayContinueToTheGame()
         {
             StartGame();
             server.Files["/game-info.json"] = "{\"playtestingEnabled\":true,\"latestVersion\":\"9.0.0\",\"endorsedSites\":[]}";
@@ -52,7 +52,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G03_StartRollWalkAndLand()
+        public void StartRollWalkAndLand()
         {
             StartPlaying();
             Assert.False(IsActive("Title Panel"));
@@ -69,7 +69,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G04_TriviaRoundPaysForACorrectAnswerInTime()
+        public void TriviaRoundPaysForACorrectAnswerInTime()
         {
             StartPlaying();
             Walk(2);
@@ -90,7 +90,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G04_WrongAnswerResetsTheComboAndShowsBoth()
+        public void WrongAnswerResetsTheComboAndShowsBoth()
         {
             StartPlaying();
             Game.triviaHandler.IncreaseCombo(2);
@@ -105,7 +105,7 @@ namespace MideLix.Tests
         }
     
         [Fact]
-        public void G05_FreeCoinsAndComboUpPayTheirOwnRoll()
+        public void FreeCoinsAndComboUpPayTheirOwnRoll()
         {
             StartPlaying();
             Walk(3);
@@ -122,7 +122,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G05_ComboResetFreeItemAndPlainTilesHandBackToTheBoard()
+        public void ComboResetFreeItemAndPlainTilesHandBackToTheBoard()
         {
             StartPlaying();
             Game.triviaHandler.IncreaseCombo(3);
@@ -140,7 +140,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G05_TeleportersMoveThePawnWithoutLanding()
+        public void TeleportersMoveThePawnWithoutLanding()
         {
             StartPlaying();
             Walk(5);
@@ -153,7 +153,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G05_PassingOrLandingOnStartGoesDeeper()
+        public void PassingOrLandingOnStartGoesDeeper()
         {
             StartPlaying();
             Pawn.MoveToTile(Tile(15));

@@ -14,7 +14,7 @@ namespace MideLix.Tests
     public class PresentationTests : GameTest
     {
         [Fact]
-        public void G11_WithoutTheServerOnlyValidBuiltInQuestionsLoadAndATemplateIsWritten()
+        public void WithoutTheServerOnlyValidBuiltInQuestionsLoadAndATemplateIsWritten()
         {
             StartToTitle(withServer: false);
             Assert.Equal("9 Questions Loaded\n<size=52>(9 Built-In and 0 from Trivia Server)</size>", Text("Question Count"));
@@ -31,7 +31,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G12_MusicCrossfadesAndMuteSettingsAreKept()
+        public void MusicCrossfadesAndMuteSettingsAreKept()
         {
             StartPlaying();
             var main = Find<AudioSource>("Main Music");
@@ -50,7 +50,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G12_HoverClickLetterAndAnimationEventSounds()
+        public void HoverClickLetterAndAnimationEventSounds()
         {
             StartToTitle();
             Run("enter Start Button", "click Start Button");
@@ -70,7 +70,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G13_CameraFollowsThePawnAndShakesOnlyWhileTheSettingIsOn()
+        public void CameraFollowsThePawnAndShakesOnlyWhileTheSettingIsOn()
         {
             StartPlaying();
             var virtualCamera = Find<CinemachineVirtualCamera>("Virtual Camera");
@@ -90,7 +90,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G14_CursorFollowsTheTouchAndTooltipsTurnInward()
+        public void CursorFollowsTheTouchAndTooltipsTurnInward()
         {
             StartToTitle();
             Run("touch 1500 900", "enter Depth Value");
@@ -108,7 +108,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G15_DisplayButtonHidesItselfAndTogglesFullScreen()
+        public void DisplayButtonHidesItselfAndTogglesFullScreen()
         {
             StartToTitle();
             Assert.False(IsActive("Display Button"));
@@ -120,7 +120,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G16_ThothevReactsAndTheDecorationIsRandomized()
+        public void ThothevReactsAndTheDecorationIsRandomized()
         {
             StartToTitle();
             var thothev = Find<Animator>("Thothev");

@@ -23,7 +23,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G02_TitleScreenShowsCountsCreditsAndLinks()
+        public void TitleScreenShowsCountsCreditsAndLinks()
         {
             StartToTitle();
             Assert.False(IsActive("Clear Save Button"));
@@ -46,7 +46,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G02_G10_SavedHighscoreShowsAndClearingItStartsAfresh()
+        public void SavedHighscoreShowsAndClearingItStartsAfresh()
         {
             Save(120, "nebula");
             StartToTitle();
@@ -61,7 +61,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G10_ABrokenOrForeignSaveStartsFromTheDefaults()
+        public void ABrokenOrForeignSaveStartsFromTheDefaults()
         {
             File.WriteAllText(SavePath, "{ not json");
             StartToTitle();
@@ -74,7 +74,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G08_PawnPanelWrapsAroundAndEquipsOnlyUnlockedPawns()
+        public void PawnPanelWrapsAroundAndEquipsOnlyUnlockedPawns()
         {
             StartToTitle();
             Run("click Pawn Button");
@@ -95,7 +95,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G09_StoppingAtDepthEndsTheGameWithAHighscoreAndRestartStartsAgain()
+        public void StoppingAtDepthEndsTheGameWithAHighscoreAndRestartStartsAgain()
         {
             StartPlaying();
             Assert.True(IsActive("Quit Game Button"));
@@ -122,7 +122,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G09_AWebGLBuildHasNoQuitButton()
+        public void AWebGLBuildHasNoQuitButton()
         {
             StartGame(webGLPage: "https://studio.example/");
             Run("wait 2");
@@ -131,7 +131,7 @@ namespace MideLix.Tests
         }
 
         [Fact]
-        public void G09_ContinuingGoesOnAndLosingAllCoinsLoses()
+        public void ContinuingGoesOnAndLosingAllCoinsLoses()
         {
             StartPlaying();
             Pawn.MoveToTile(Tile(15));
